@@ -92,8 +92,8 @@ public class BattleManager : MonoBehaviour {
 				abilityIndex++;
 			}
 			
-			//close the rose when an ability was used or the player clicked elsewhere
-			if(abilityUsed || (!mouseOverAbility && (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1)))){
+			//close the rose when an ability was used or the player clicked elsewhere; a right click opens it (again) in Update
+			if(abilityUsed || (!mouseOverAbility && Input.GetMouseButtonDown(0))){
 				showAbilityRose = false;
 				Time.timeScale = 1f;
 			}

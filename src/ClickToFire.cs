@@ -13,7 +13,7 @@ public class ClickToFire : MonoBehaviour
 		{
 			if(Input.GetMouseButtonDown(0))
 			{
-				gameObject.BroadcastMessage("OnStartContinuousFire", SendMessageOptions.DontRequireReceiver);
+				gameObject.BroadcastMessage("StartFiring", SendMessageOptions.DontRequireReceiver);
 				
 				// Fires once immediately on the click, in addition to starting continuous fire.
 				gameObject.BroadcastMessage("OnFire", SendMessageOptions.DontRequireReceiver);
@@ -22,7 +22,7 @@ public class ClickToFire : MonoBehaviour
 		
 		if(Input.GetMouseButtonUp(0))
 		{
-			gameObject.BroadcastMessage("OnStopContinuousFire", SendMessageOptions.DontRequireReceiver);
+			gameObject.BroadcastMessage("StopFiring", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
@@ -34,6 +34,6 @@ public class ClickToFire : MonoBehaviour
 	private void OnStopFiring()
 	{
 		canFire = false;
-		gameObject.BroadcastMessage("OnStopContinuousFire", SendMessageOptions.DontRequireReceiver);
+		gameObject.BroadcastMessage("StopFiring", SendMessageOptions.DontRequireReceiver);
 	}
 }
