@@ -86,7 +86,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Host: clicks, in the next frame, the button of the last frame with this text or image name,
-		/// unless a button that another script drew later at its own rect covers it.</summary>
+		/// unless a button that another live script drew later at its own rect covers it.</summary>
 		internal static bool Click(string label)
 		{
 			int index = last.FindIndex(d => d.kind == "Button" && (d.text == label || d.image == label));
@@ -96,7 +96,7 @@ namespace UnityEngine
 			Vector2 point = new Vector2(click.rect.x + click.rect.width * 0.5f, click.rect.y + click.rect.height * 0.5f);
 			for (int i = index + 1; i < last.Count; i++)
 			{
-				if (last[i].kind == "Button" && last[i].placed && last[i].owner != last[index].owner && last[i].rect.Contains(point))
+				if (last[i].kind == "Button" && last[i].placed && last[i].owner != null && last[i].owner != last[index].owner && last[i].rect.Contains(point))
 					click = last[i];
 			}
 			return true;
