@@ -275,7 +275,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static void CopyFields(object source, object target, Dictionary<Object, Object> map, Type stopAt)
+		internal static void CopyFields(object source, object target, Dictionary<Object, Object> map, Type stopAt)
 		{
 			for (Type type = source.GetType(); type != stopAt && type != typeof(object); type = type.BaseType)
 			{
@@ -290,7 +290,7 @@ namespace UnityEngine
 
 		static bool IsSerializableClass(Type type)
 		{
-			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.Namespace.StartsWith("System") && !typeof(Object).IsAssignableFrom(type);
+			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System") && !typeof(Object).IsAssignableFrom(type);
 		}
 
 		static bool IsSerializable(Type type)

@@ -88,6 +88,8 @@ namespace UnityEngine
 					AddComponent(required.m_Type0);
 			}
 			Component component = (Component)Activator.CreateInstance(type, true);
+			// As Unity's serializer does, no serialized field of a [Serializable] class is left null.
+			Engine.CopyFields(component, component, new Dictionary<Object, Object>(), typeof(Component));
 			Attach(component);
 			return component;
 		}
