@@ -7,11 +7,6 @@ using Object = UnityEngine.Object;
 
 public class BattleTests
 {
-	static void AssertNear(Vector3 expected, Vector3 actual)
-	{
-		Assert.True(Vector3.SqrMagnitude(expected - actual) < 1e-4f, "expected " + expected + ", got " + actual);
-	}
-
 	[Fact]
 	public void SaveAndLoadKeepTheDataInPersistentDataPath()
 	{

@@ -92,6 +92,11 @@ public static class G
 		Release(0);
 	}
 
+	public static void AssertNear(Vector3 expected, Vector3 actual)
+	{
+		Assert.True(Vector3.SqrMagnitude(expected - actual) < 1e-4f, "expected " + expected + ", got " + actual);
+	}
+
 	public static T Make<T>(string name = "Thing") where T : Component
 	{
 		return new GameObject(name).AddComponent<T>();

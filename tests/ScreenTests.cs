@@ -7,11 +7,6 @@ using Object = UnityEngine.Object;
 
 public class ScreenTests
 {
-	static void AssertNear(Vector3 expected, Vector3 actual)
-	{
-		Assert.True(Vector3.SqrMagnitude(expected - actual) < 1e-4f, "expected " + expected + ", got " + actual);
-	}
-
 	static Camera MakeCamera()
 	{
 		GameObject camera = new GameObject("Camera");
@@ -113,9 +108,19 @@ public class ScreenTests
 		Assert.Equal(new List<string> { "Done" }, target.got);
 		Assert.False(box);
 
-		MessageBox.Show("Picture", new GUIContent("", Game.Art("map")));
+		GUIContent picture = new GUIContent("", Game.Art("map"));
+		MessageBox.Show("1", "text");
+		MessageBox.Show("2", "text", 0.0f);
+		MessageBox.Show("3", "text", "Done", target.gameObject);
+		MessageBox.Show("4", "text", "Done", target.gameObject, 0.0f);
+		MessageBox.Show("5", picture);
+		MessageBox.Show("6", picture, 0.0f);
+		MessageBox.Show("7", picture, "Done", target.gameObject);
+		MessageBox.Show("8", picture, "Done", target.gameObject, 0.0f);
 		Frames(2);
-		Assert.Contains("Box: map (MessageImage)", Gui);
+		for (int form = 1; form <= 8; form++)
+			Assert.Contains("Label: " + form + " (LargeHeader)", Gui);
+		Assert.Equal(4, Gui.FindAll(line => line == "Box: map (MessageImage)").Count);
 	}
 
 	[Fact]
