@@ -67,7 +67,7 @@ namespace UnityEngine
 					if (!component.awoken && Live(component))
 					{
 						component.awoken = again = true;
-						Call(component, "Awake", null, false);
+						Call(component, "Awake", null);
 					}
 				}
 				foreach (Component component in components.ToArray())
@@ -75,7 +75,7 @@ namespace UnityEngine
 					if (component.awoken && !component.started && Running(component))
 					{
 						component.started = again = true;
-						Call(component, "Start", null, false);
+						Call(component, "Start", null);
 					}
 				}
 			}
@@ -101,7 +101,7 @@ namespace UnityEngine
 				if (component.started && Running(component))
 				{
 					GUI.owner = component;
-					Call(component, "OnGUI", null, false);
+					Call(component, "OnGUI", null);
 				}
 			}
 			GUI.EndFrame();
@@ -133,7 +133,7 @@ namespace UnityEngine
 			foreach (Component component in components.ToArray())
 			{
 				if (Live(component))
-					Call(component, "OnDrawGizmos", null, false);
+					Call(component, "OnDrawGizmos", null);
 			}
 			return Gizmos.drawn;
 		}
@@ -143,7 +143,7 @@ namespace UnityEngine
 			foreach (Component component in components.ToArray())
 			{
 				if (component.started && Running(component))
-					Call(component, methodName, null, false);
+					Call(component, methodName, null);
 			}
 		}
 
@@ -172,7 +172,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a method by name, public or not, with the value when it takes one.</summary>
-		internal static bool Call(Component component, string methodName, object value, bool hasValue)
+		internal static bool Call(Component component, string methodName, object value)
 		{
 			Type type = component.GetType();
 			string key = type.FullName + "." + methodName;
@@ -193,7 +193,7 @@ namespace UnityEngine
 				return false;
 			try
 			{
-				method.Invoke(component, method.GetParameters().Length == 1 ? new object[] { hasValue ? value : null } : null);
+				method.Invoke(component, method.GetParameters().Length == 1 ? new object[] { value } : null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -231,7 +231,7 @@ namespace UnityEngine
 			component.destroyed = true;
 			components.Remove(component);
 			if (component.awoken)
-				Call(component, "OnDestroy", null, false);
+				Call(component, "OnDestroy", null);
 		}
 
 		/// <summary>Copies an object as Unity's serializer does: new components with their serialized fields.</summary>

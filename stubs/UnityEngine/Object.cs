@@ -117,21 +117,21 @@ namespace UnityEngine
 				child.gameObject.SetActiveRecursively(state);
 		}
 
-		public void SendMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, false); }
-		public void SendMessage(string methodName, object value) { Send(methodName, value, true, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options, false); }
-		public void BroadcastMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver, true); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, true); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options, true); }
+		public void SendMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, false); }
+		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, false); }
+		public void SendMessage(string methodName, object value) { Send(methodName, value, SendMessageOptions.RequireReceiver, false); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, false); }
+		public void BroadcastMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, true); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, true); }
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, true); }
 
-		void Send(string methodName, object value, bool hasValue, SendMessageOptions options, bool broadcast)
+		void Send(string methodName, object value, SendMessageOptions options, bool broadcast)
 		{
-			if (!Deliver(methodName, value, hasValue, broadcast) && options == SendMessageOptions.RequireReceiver)
+			if (!Deliver(methodName, value, broadcast) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		bool Deliver(string methodName, object value, bool hasValue, bool broadcast)
+		bool Deliver(string methodName, object value, bool broadcast)
 		{
 			if (destroyed || isPrefab || !active)
 				return false;
@@ -139,12 +139,12 @@ namespace UnityEngine
 			foreach (Component component in components.ToArray())
 			{
 				if (!component.destroyed)
-					received |= Engine.Call(component, methodName, value, hasValue);
+					received |= Engine.Call(component, methodName, value);
 			}
 			if (broadcast)
 			{
 				foreach (Transform child in transform.children.ToArray())
-					received |= child.gameObject.Deliver(methodName, value, hasValue, true);
+					received |= child.gameObject.Deliver(methodName, value, true);
 			}
 			return received;
 		}
