@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A building's special attack, offered on the battle's ability rose: it is ready when the burst of
-/// the ControlledFire beside it has cooled down, and doing it fires that burst.
+/// the ControlledFire beside it has cooled down, and doing it fires that burst. It leaves the rose
+/// when its building goes (killed, or replaced by its upgrade).
 /// </summary>
 [RequireComponent(typeof(ControlledFire))]
 public class Ability : MonoBehaviour
@@ -20,5 +21,13 @@ public class Ability : MonoBehaviour
 	public void DoAbility()
 	{
 		GetComponent<ControlledFire>().StartFiring();
+	}
+	
+	void OnDestroy()
+	{
+		if (BuildingManager.instance != null)
+		{
+			BuildingManager.instance.sweden.abilities.Remove(this);
+		}
 	}
 }

@@ -5,14 +5,30 @@ using UnityEngine;
 /// building's actions and "Battle!". While a building is being placed, the left release drops it
 /// and a right click cancels it. Sits after BuildingManager on its object, so BuildingManager's
 /// Update has already passed over the release that drops a building and does not select it.
+/// While the pointer is over its row of controls, building selection is blocked, so a click on a
+/// button keeps the selection that the button acts on.
 /// </summary>
 public class BuildGUI : MonoBehaviour
 {
 	private bool isBuildPhase;
 	
+	private Rect controlsArea
+	{
+		get
+		{
+			return new Rect(10.0f, 10.0f, Screen.width - 20.0f, 100.0f);
+		}
+	}
+	
 	void Update()
 	{
 		BuildingManager manager = BuildingManager.instance;
+		
+		// An open info panel hides this row and holds the block itself. GUI space has y going down.
+		if (isBuildPhase && !manager.hideBuildingSelectionGUI)
+		{
+			manager.blockBuildingSelection = controlsArea.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+		}
 		
 		if (manager.GetIsPlacingBuilding())
 		{
@@ -38,7 +54,7 @@ public class BuildGUI : MonoBehaviour
 		
 		GUISkin skin = GUIManager.instance.skin;
 		
-		GUILayout.BeginArea(new Rect(10.0f, 10.0f, Screen.width - 20.0f, 100.0f));
+		GUILayout.BeginArea(controlsArea);
 		GUILayout.BeginHorizontal();
 		
 		foreach (DesignEnums.BuildingSize size in new DesignEnums.BuildingSize[] { DesignEnums.BuildingSize.small, DesignEnums.BuildingSize.medium, DesignEnums.BuildingSize.large })

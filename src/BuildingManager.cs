@@ -571,11 +571,12 @@ public class BuildingManager : MonoBehaviour
 
 	/// <summary>
 	/// Any current selection is cleared first. A second call while a building is already being
-	/// placed replaces the reference without destroying the earlier instance.
+	/// placed removes the earlier preview.
 	/// </summary>
 	public void StartPlacingBuilding(BuildingObj buildingPrefab)
 	{
 		UnselectBuilding();
+		StopPlacingBuilding();
 
 		placingBuildingInstance = Instantiate(buildingPrefab) as BuildingObj;
 		
@@ -737,8 +738,10 @@ public class BuildingManager : MonoBehaviour
 		sweden.mediumBuildingMap.HideSelectionCursor();
 		sweden.largeBuildingMap.HideCursor();
 		sweden.largeBuildingMap.HideSelectionCursor();
-		// Selection is cleared when the phase ends, so no building stays selected into the battle.
+		// Selection and an unfinished placing are cleared when the phase ends, so no building stays
+		// selected or half placed into the battle.
 		UnselectBuilding();
+		StopPlacingBuilding();
 		isBuildMode = false;
 	}
 }

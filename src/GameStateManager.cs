@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Singleton that moves the game between its states: each state is a level of the same name, except
@@ -69,13 +70,20 @@ public class GameStateManager : MonoBehaviour
 		}
 		else if (newState == State.build && oldState == State.battle)
 		{
-			// The build level is still loaded under the battle, so its phase starts at once.
-			OnPlay();
+			// The build level is still loaded under the battle, so its phase starts in the next frame,
+			// as a loaded level's Play would, once the caller has finished.
+			StartCoroutine(PlayNextFrame());
 		}
 		else
 		{
 			Application.LoadLevel(newState.ToString());
 		}
+	}
+	
+	private IEnumerator PlayNextFrame()
+	{
+		yield return null;
+		OnPlay();
 	}
 	
 	// Sent by the level's Play once its objects have started

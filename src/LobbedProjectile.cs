@@ -8,6 +8,7 @@ public class LobbedProjectile : Projectile {
 	public float tumbleRate = 100f;
 	public float arcJitter;
 	public float sinkJitter;
+	private float firedSinkRate;
 	
 	void Start () {
 		
@@ -33,22 +34,24 @@ public class LobbedProjectile : Projectile {
 	void FixedUpdate(){
 		
 		gameObject.rigidbody.AddRelativeForce(Vector3.up * acceleration,ForceMode.Acceleration);
-		gameObject.rigidbody.AddRelativeForce(- Vector3.right * sinkRate,ForceMode.Acceleration);
+		gameObject.rigidbody.AddRelativeForce(- Vector3.right * firedSinkRate,ForceMode.Acceleration);
 		
 	}
 
 	/// <summary>
-	/// Jitter only adds (0 to jitter) to arc and sinkRate, so values never drop below their set
-	/// base.
+	/// Jitter only adds (0 to jitter) to this shot's arc and sink, so values never drop below their
+	/// set base, and a pooled projectile starts each shot from that base.
 	/// </summary>
 	public override void Fire(Gun gun){
+		float firedArc = arc;
+		firedSinkRate = sinkRate;
 		//jitters
 		if(enableLobJitter){
 			if(arcJitter>0){
-				arc+=UnityEngine.Random.Range(0,arcJitter);
+				firedArc+=UnityEngine.Random.Range(0,arcJitter);
 			}
 			if(sinkJitter>0){
-				sinkRate+=UnityEngine.Random.Range(0,sinkJitter); 
+				firedSinkRate+=UnityEngine.Random.Range(0,sinkJitter); 
 			}
 		}
 		
@@ -59,7 +62,7 @@ public class LobbedProjectile : Projectile {
 		// lost.
 		gameObject.SetActiveRecursively(true);
 		gameObject.rigidbody.AddRelativeForce(Vector3.up*velocity,ForceMode.Impulse);
-		gameObject.rigidbody.AddRelativeForce(Vector3.right*arc,ForceMode.Impulse);
+		gameObject.rigidbody.AddRelativeForce(Vector3.right*firedArc,ForceMode.Impulse);
 
 		//if it tumbles, set a random direction
 		if(enableTumble){

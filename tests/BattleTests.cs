@@ -68,13 +68,20 @@ public class BattleTests
 		Open();
 		Place("Cottage", Country.smallBuildingMap, 0);
 		Place("Cannon", Country.mediumBuildingMap, 1);
+		Data.money = Data.production = 500;
+		Place("Cannon", Country.mediumBuildingMap, 3);
+		Select(Country.mediumBuildingMap, 3);
+		Click("Upgrade");
+		Frames(1);
+		Click("Upgrade!");
+		Frames(7);
 		Battle();
 		Frames(160);
 		Engine.MoveMouse(640, 360);
 		Press(1);
 		Release(1);
 		Assert.Equal(0.1f, Time.timeScale);
-		Assert.Contains("Button: cannonAbility", Gui);
+		Assert.Single(Gui.FindAll(line => line == "Button: cannonAbility"));
 		Mouse(new Vector3(740, 360, 0));
 		Press(0);
 		Assert.Contains("Button: cannonAbility", Gui);
@@ -231,15 +238,29 @@ public class BattleTests
 		lob.sinkRate = 0.1f;
 		lob.enableLobJitter = lob.enableTumble = true;
 		lob.arcJitter = 1.0f;
-		lob.Fire(Make<Gun>());
-		Assert.InRange(lob.arc, 1.0f, 2.0f);
-		AssertNear(new Vector3(lob.arc, 2, 0), lob.rigidbody.velocity);
+		Gun gun = Make<Gun>();
+		lob.Fire(gun);
+		float arc = lob.rigidbody.velocity.x;
+		Assert.InRange(arc, 1.0f, 2.0f);
+		AssertNear(new Vector3(arc, 2, 0), lob.rigidbody.velocity);
 		Assert.InRange(Vector3.Angle(Vector3.up, sprite.up), 15.0f, 75.0f);
 		Frames(1);
-		AssertNear(new Vector3(lob.arc - 0.002f, 2.01f, 0), lob.rigidbody.velocity);
+		AssertNear(new Vector3(arc - 0.002f, 2.01f, 0), lob.rigidbody.velocity);
 		float angle = Vector3.Angle(Vector3.up, sprite.up);
 		Frames(1);
 		Assert.Equal(angle + 2.0f, Vector3.Angle(Vector3.up, sprite.up), 2);
+
+		// A pooled lob starts each shot from its set arc and sink.
+		lob.sinkJitter = 1.0f;
+		for (int shot = 0; shot < 5; shot++)
+		{
+			lob.DestroyProjectile();
+			lob.Fire(gun);
+			arc = lob.rigidbody.velocity.x;
+			Assert.InRange(arc, 1.0f, 2.0f);
+			Frames(1);
+			Assert.InRange((arc - lob.rigidbody.velocity.x) / 0.02f, 0.099f, 1.101f);
+		}
 	}
 
 	[Fact]

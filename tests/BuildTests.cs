@@ -86,6 +86,7 @@ public class BuildTests
 		Frames(6);
 
 		Click("Cottage");
+		Click("Cottage");
 		Mouse(Slot(Country.smallBuildingMap, 3));
 		Release(0);
 		Assert.True(Manager.GetIsPlacingBuilding());
@@ -132,6 +133,9 @@ public class BuildTests
 		Open();
 		Place("Cottage", Country.smallBuildingMap, 0);
 		Select(Country.smallBuildingMap, 0);
+		Mouse(new Vector3(1150, 680, 0));
+		Press(0);
+		Release(0);
 		Click("Info");
 		Transform panel = Named("BuildingInfo(Clone)").transform;
 		Frames(1);
@@ -202,8 +206,10 @@ public class BuildTests
 		Open();
 		Place("Cottage", Country.smallBuildingMap, 0);
 		Frames(120);
+		Click("Cottage");
 		Battle();
 		Click("To Build!");
+		Frames(1);
 		Assert.Equal(new[] { 170, 180 }, new[] { Data.money, Data.production });
 		Pip pip = Named("Pip(Clone)").GetComponent<Pip>();
 		Assert.Equal("+ 20", pip.content.text);
@@ -220,10 +226,10 @@ public class BuildTests
 	public void TutorialStepsAtTheWaveOneBuildPhaseAndTheFirstPlacing()
 	{
 		Open();
-		Data.wave = 1;
 		Battle();
 		Click("To Build!");
-		Frames(1);
+		Frames(2);
+		Assert.Equal(1, Data.wave);
 		Assert.Equal(2, Data.tutorialStage);
 		Assert.Contains("Label: The enemy is coming. Build more to defend Sweden. (MessageText)", Gui);
 

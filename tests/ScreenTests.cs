@@ -108,6 +108,17 @@ public class ScreenTests
 		Assert.Equal(new List<string> { "Done" }, target.got);
 		Assert.False(box);
 
+		Recorder later = Make<Recorder>("Later");
+		MessageBox.Show("Earlier", "text", "Done", target.gameObject, 0.0f);
+		MessageBox.Show("Later", "text", "Done", later.gameObject, 0.0f);
+		Frames(2);
+		Click("JAAAA!");
+		Frames(7);
+		Assert.Equal(new[] { 1, 1 }, new[] { target.got.Count, later.got.Count });
+		Click("JAAAA!");
+		Frames(6);
+		Assert.Equal(2, target.got.Count);
+
 		GUIContent picture = new GUIContent("", Game.Art("map"));
 		MessageBox.Show("1", "text");
 		MessageBox.Show("2", "text", 0.0f);

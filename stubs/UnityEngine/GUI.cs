@@ -85,11 +85,11 @@ namespace UnityEngine
 			click = null;
 		}
 
-		/// <summary>Host: clicks, in the next frame, the button of the last frame with this text or image name,
+		/// <summary>Host: clicks, in the next frame, the last-drawn button of the last frame with this text or image name,
 		/// unless a button that another live script drew later at its own rect covers it.</summary>
 		internal static bool Click(string label)
 		{
-			int index = last.FindIndex(d => d.kind == "Button" && (d.text == label || d.image == label));
+			int index = last.FindLastIndex(d => d.kind == "Button" && (d.text == label || d.image == label));
 			if (index < 0)
 				return false;
 			click = last[index];
