@@ -57,7 +57,7 @@ public class BattleManager : MonoBehaviour {
 	
 	void Update () {
 		//open the ability rose in slow motion around the mouse
-		if(Input.GetMouseButtonDown(1)){
+		if(sweden != null && Input.GetMouseButtonDown(1)){
 			showAbilityRose = true;
 			Time.timeScale = 0.1f;
 			// GUI space has y going down, so mouse y is flipped; clicks in OnGUI use the same
@@ -129,7 +129,9 @@ public class BattleManager : MonoBehaviour {
 	/// </summary>
 	public void ExitBattle(){
 		AllManagers.BroadcastToAllManagers("OnEndBattlePhase");
-		sweden.BroadcastMessage("OnEndBattlePhase",SendMessageOptions.DontRequireReceiver);
+		if(sweden != null){
+			sweden.BroadcastMessage("OnEndBattlePhase",SendMessageOptions.DontRequireReceiver);
+		}
 		GameStateManager.instance.ChangeState(GameStateManager.State.build);
 		
 		PersistenceManager.instance.persistentData.wave++;

@@ -450,10 +450,10 @@ public class BuildingManager : MonoBehaviour
 	
 	public GameObject GetBuildingPrefabByName(string name)
 	{
-		// The Dictionary indexer throws KeyNotFoundException for an unknown name instead of
-		// returning null, so the null branch in InstanceBuilding is reached only when the stored
-		// value itself is null.
-		return buildingTable[name];
+		// An unknown name gives null, so InstanceBuilding warns and skips it.
+		GameObject building;
+		buildingTable.TryGetValue(name, out building);
+		return building;
 	}	
 
 	public GameObject InstanceBuilding(string name)

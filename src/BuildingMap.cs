@@ -93,10 +93,10 @@ public class BuildingMap : MonoBehaviour
 	public BuildingObj GetBuildingUnderMouse()
 	{
 		// GetPositionOverMap may return width itself, which the check below rejects before
-		// indexing.
+		// indexing, as it does any position past the array's maxWidth.
 		int position = GetPositionOverMap();
 		
-		if(position >= 0 && position < width)
+		if(position >= 0 && position < width && position < maxWidth)
 		{
 			return buildings[position];
 		}
@@ -221,9 +221,8 @@ public class BuildingMap : MonoBehaviour
 		
 		hitPosition = transform.InverseTransformPoint(hitPosition);
 		
-		// The int cast truncates toward zero, so x values just below 0 still give cell 0; the y
-		// bounds then decide whether the mouse is over the map.
-		int totalX = (int)(hitPosition.x / GetSize());
+		// Flooring gives x values just below 0 cell -1, so they are off the map too.
+		int totalX = Mathf.FloorToInt(hitPosition.x / GetSize());
 		
 		return (totalX >= 0 && totalX < width && hitPosition.y < GetSize() && hitPosition.y > 0.0f);
 	}
@@ -242,7 +241,7 @@ public class BuildingMap : MonoBehaviour
 		
 		hitPosition = transform.InverseTransformPoint(hitPosition);
 		
-		int totalX = (int)(hitPosition.x / GetSize());
+		int totalX = Mathf.FloorToInt(hitPosition.x / GetSize());
 		
 		if(totalX < 0 || totalX > width)
 			return -1;

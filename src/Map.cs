@@ -56,10 +56,9 @@ public class Map : MonoBehaviour
 		Vector3 pt = ray.GetPoint(distance);
 		pt = transform.InverseTransformPoint(pt);
 		
-		// Casting truncates towards zero, so points between -1 and 0 still land in column or row
-		// 0.
-		int tileX = (int)(pt.x / 1.0f);
-		int tileY = (int)(pt.y / 1.0f);
+		// Flooring puts points between -1 and 0 in column or row -1, off the map.
+		int tileX = Mathf.FloorToInt(pt.x / 1.0f);
+		int tileY = Mathf.FloorToInt(pt.y / 1.0f);
 		return GetTile(tileX, tileY);
 	}
 	#endregion

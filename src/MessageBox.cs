@@ -176,6 +176,11 @@ public class MessageBox : MonoBehaviour
 	
 	void OnGUI() {
 		
+		// Nothing is drawn, the blocker included, until the delay has passed.
+		if(!isShowing) {
+			return;
+		}
+		
 		GUI.depth = 0;
 		
 		GUI.color = new Color(1.0f, 1.0f, 1.0f, alpha);

@@ -25,9 +25,12 @@ public class MouseAim : MonoBehaviour {
 			arrowbodyPos.z = target.z;
 			Debug.DrawLine(target, arrowbodyPos);
 			Vector3 v = Vector3.Normalize(target - arrowbodyPos);
-			// Angle is unsigned within 0..180, so the aim mirrors for points below and above the
-			// left axis.
+			// Angle is unsigned within 0..180, so it turns the other way for points below the left
+			// axis.
 			float angle = Vector3.Angle(-BuildingManager.instance.sweden.transform.right, v);
+			if(Vector3.Dot(BuildingManager.instance.sweden.transform.up, v) < 0f){
+				angle = -angle;
+			}
 			gameObject.transform.rotation = Quaternion.AngleAxis(angle , new Vector3 (0f,0f,-1f) ) ;
 			
 		}

@@ -56,20 +56,20 @@ public class MovingBackground : MonoBehaviour {
 
         //recycle !
         if(deltaSinceLastSpawn >= sliceWidth){
-            // The last slice is the leftmost, and the new one goes to index 0 at the origin on the
-            // right.
+            // The last slice is the leftmost, and the new one goes to index 0 on the right, one
+            // width beside the old first slice, so the overshoot of this frame is kept.
             GameObject s = slices[slices.Count -1];
             slices.RemoveAt(slices.Count-1);
 
             Destroy(s);
 
             GameObject slice = Instantiate(GetRandomSlicePrefab()) as GameObject;
-            slice.transform.position = transform.position;
+            slice.transform.position = transform.position - new Vector3(deltaSinceLastSpawn - sliceWidth, 0, 0);
             slice.transform.parent = transform;
 
             slices.Insert(0,slice);
 
-            deltaSinceLastSpawn = 0;
+            deltaSinceLastSpawn -= sliceWidth;
         }
     }
 

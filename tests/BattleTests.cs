@@ -32,9 +32,10 @@ public class BattleTests
 	{
 		Open();
 		Data.buildings.Add(new DesignTypes.Building { position = 2, buildingTableName = "Cottage" });
+		Data.buildings.Add(new DesignTypes.Building { position = 0, buildingTableName = "Gone" });
 		Data.buildings.Add(new DesignTypes.Building { position = 1, buildingTableName = "Cannon" });
 		Application.LoadLevel("build");
-		Frames(1);
+		Assert.Contains("Warning: Unable to instance building: Gone", Logged(() => Frames(1)));
 		BuildingObj cottage = Country.smallBuildingMap.GetBuildingAtPosition(2);
 		AssertNear(Country.smallBuildingMap.transform.TransformPoint(2.5f * Country.smallBuildingMap.GetSize(), 0, 0), cottage.transform.position);
 		Assert.Same(Country.smallBuildingParent, cottage.transform.parent);

@@ -53,6 +53,10 @@ public class FlowTests
 		Frames(120);
 		Assert.Equal("buildMusic", Music.clip.name);
 		Assert.False(Music.isPlaying);
+		Assert.DoesNotContain("Exception", Logged(() => { Press(1); Release(1); }));
+		Click("To Build!");
+		Frames(1);
+		Assert.Equal(GameStateManager.State.build, GameStateManager.instance.state);
 	}
 
 	[Fact]

@@ -91,6 +91,7 @@ public class ScreenTests
 		Frames(4);
 		Transform box = Named("New Game Object").transform;
 		AssertNear(Vector3.zero, box.position);
+		Assert.DoesNotContain(Gui, line => line.Contains("ModalBlocker") || line.Contains("JAAAA!"));
 		Assert.False(GUIManager.instance.audio.isPlaying);
 		Frames(3);
 		Assert.Contains("Label: Read me (MessageText)", Gui);
@@ -229,15 +230,16 @@ public class ScreenTests
 		Clean();
 		MovingBackground background = Make<MovingBackground>();
 		background.numSlices = 4;
-		background.speed = 10.0f;
+		background.speed = 15.0f;
 		background.slicePrefabs = new[] { Engine.MakePrefab(new GameObject("Slice")) };
 		Frames(1);
 		List<GameObject> slices = Engine.Objects.FindAll(go => go.name == "Slice(Clone)");
-		Assert.Equal(new[] { -0.2f, -1.2f, -2.2f, -3.2f }, slices.ConvertAll(s => (float)System.Math.Round(s.transform.position.x, 2)));
+		Assert.Equal(new[] { -0.3f, -1.3f, -2.3f, -3.3f }, slices.ConvertAll(s => (float)System.Math.Round(s.transform.position.x, 2)));
 		Frames(5);
 		slices = Engine.Objects.FindAll(go => go.name == "Slice(Clone)");
-		Assert.Equal(4, slices.Count);
-		Assert.Contains(slices, s => s.transform.position.x > -0.5f && s.transform.position.x <= 0.0f);
+		List<float> xs = slices.ConvertAll(s => (float)System.Math.Round(s.transform.position.x, 2));
+		xs.Sort();
+		Assert.Equal(new[] { -3.8f, -2.8f, -1.8f, -0.8f }, xs);
 	}
 
 	[Fact]
