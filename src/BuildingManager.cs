@@ -305,9 +305,8 @@ public class BuildingManager : MonoBehaviour
 	{
 		if (buildingInfoGUIPrefab != null && selectedBuilding != null)
 		{
-			// The position is the screen centre in pixels, since Screen.height minus half of
-			// Screen.height is just half the height.
-			BuildingInfoGUI buildingInfoGUI = Instantiate(buildingInfoGUIPrefab, new Vector3(Screen.width * 0.5f, Screen.height - Screen.height * 0.5f, 0.0f), Quaternion.identity) as BuildingInfoGUI;
+			// The position is the screen centre in pixels.
+			BuildingInfoGUI buildingInfoGUI = Instantiate(buildingInfoGUIPrefab, new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0.0f), Quaternion.identity) as BuildingInfoGUI;
 			buildingInfoGUI.building = selectedBuilding;
 			buildingInfoGUI.infoType = BuildingInfoGUI.InfoType.normal;
 		}
@@ -318,7 +317,7 @@ public class BuildingManager : MonoBehaviour
 	{
 		if (buildingInfoGUIPrefab != null && selectedBuilding != null && selectedBuilding.upgrade != null)
 		{
-			BuildingInfoGUI buildingInfoGUI = Instantiate(buildingInfoGUIPrefab, new Vector3(Screen.width * 0.5f, Screen.height - Screen.height * 0.5f, 0.0f), Quaternion.identity) as BuildingInfoGUI;
+			BuildingInfoGUI buildingInfoGUI = Instantiate(buildingInfoGUIPrefab, new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0.0f), Quaternion.identity) as BuildingInfoGUI;
 			buildingInfoGUI.building = selectedBuilding.upgrade;
 			buildingInfoGUI.infoType = BuildingInfoGUI.InfoType.upgrade;
 		}
@@ -338,7 +337,7 @@ public class BuildingManager : MonoBehaviour
 			BuildingObj upgradeInstance = Instantiate(selectedBuilding.upgrade) as BuildingObj;
 			// The upgrade takes the old building's parent, so it joins the same size layer and
 			// receives the same fade broadcasts.
-			upgradeInstance.transform.parent = selectedBuilding.transform.parent.transform;
+			upgradeInstance.transform.parent = selectedBuilding.transform.parent;
 			upgradeInstance.mapPosition = selectedBuilding.mapPosition;
 			
 			// Create building data

@@ -39,16 +39,12 @@ public class BuildingTable : MonoBehaviour
 	/// </summary>
 	public Entry GetBuildingEntry(string name)
 	{
-		Entry entry = table[name];
-		
-		return entry;
+		return table[name];
 	}
 	
 	public GameObject InstantiateBuilding(string name)
 	{
-		Entry entry = GetBuildingEntry(name);
-		
-		return InstantiateBuilding(entry);
+		return InstantiateBuilding(GetBuildingEntry(name));
 	}
 	
 	public GameObject InstantiateBuilding(Entry entry)
@@ -57,8 +53,7 @@ public class BuildingTable : MonoBehaviour
 		{
 			if(entry.prefab != null)
 			{
-				GameObject building = (GameObject)Instantiate(entry.prefab);
-				return building;
+				return (GameObject)Instantiate(entry.prefab);
 			}
 			else
 			{

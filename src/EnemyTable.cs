@@ -65,7 +65,7 @@ public class EnemyTable : MonoBehaviour
 
 		var enemy = enemies[index];
 		// Share of the total as a percent, e.g. weight 3 of total 12 gives 25.
-		return (float)enemy.weight / (float)totalWeight * 100;
+		return (float)enemy.weight / totalWeight * 100;
 	}
 	
 	public void SetEntryWeight(int index, int weight)

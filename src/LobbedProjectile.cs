@@ -23,7 +23,7 @@ public class LobbedProjectile : Projectile {
 			DestroyProjectile();
 		}
 		if(enableTumble){
-			transform.Find("Sprite").transform.Rotate(Vector3.forward*Time.deltaTime*tumbleRate);
+			transform.Find("Sprite").Rotate(Vector3.forward*Time.deltaTime*tumbleRate);
 		}
 	}
 	
@@ -67,7 +67,7 @@ public class LobbedProjectile : Projectile {
 		//if it tumbles, set a random direction
 		if(enableTumble){
 			// Random start tilt of 15 to 75 degrees; needs a child named "Sprite".
-			transform.Find("Sprite").transform.Rotate(Vector3.forward*UnityEngine.Random.Range(15,75));
+			transform.Find("Sprite").Rotate(Vector3.forward*UnityEngine.Random.Range(15,75));
 		}
 		
 		//if has tail

@@ -18,7 +18,7 @@ public class MultiGun : Gun {
 			muzzleLocation = muzzleLocationList[activeMuzzle];
 
 			if (muzzleLocation != null) {
-				projectile.gameObject.transform.position = new Vector3(muzzleLocation.position.x, muzzleLocation.position.y, muzzleLocation.position.z);
+				projectile.gameObject.transform.position = muzzleLocation.position;
 				projectile.gameObject.transform.rotation = muzzleLocation.rotation;
 				projectile.Fire(this);
 			} else {
