@@ -35,13 +35,13 @@ public class PipManager : MonoBehaviour
         if (pipPrefab != null)
         {
             // Spawn prefab
-            Pip go = Instantiate(pipPrefab) as Pip;
+            Pip pip = Instantiate(pipPrefab) as Pip;
 
             // Init
-            go.content = content;
+            pip.content = content;
             // The position is in GUI pixel space, since Pip draws at its transform position in
             // OnGUI.
-            go.transform.position = position;
+            pip.transform.position = position;
         }
     }
 }

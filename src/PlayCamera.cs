@@ -59,11 +59,11 @@ public class PlayCamera : MonoBehaviour {
 			
 			// Fraction of the move done, e.g. 0.5 seconds into a 1-second move gives 0.5 on the
 			// curve.
-			float deltaTime = timer / interpolationTime;
-			if (deltaTime < 1.0f) {
-				transform.position = Vector3.Lerp(originalPosition, targetPosition, interpolationCurve.Evaluate(deltaTime));
-				transform.rotation = Quaternion.Slerp(originalRotation, targetRotation, interpolationCurve.Evaluate(deltaTime));
-				Camera.main.orthographicSize = Mathf.Lerp(originalOrthoSize, targetOrthoSize, interpolationCurve.Evaluate(deltaTime));
+			float progress = timer / interpolationTime;
+			if (progress < 1.0f) {
+				transform.position = Vector3.Lerp(originalPosition, targetPosition, interpolationCurve.Evaluate(progress));
+				transform.rotation = Quaternion.Slerp(originalRotation, targetRotation, interpolationCurve.Evaluate(progress));
+				Camera.main.orthographicSize = Mathf.Lerp(originalOrthoSize, targetOrthoSize, interpolationCurve.Evaluate(progress));
 			} else {
 				transform.position = targetPosition;
 				transform.rotation = targetRotation;
