@@ -17,7 +17,7 @@ public class Map : MonoBehaviour
 	/// instead of moving them.
 	/// </summary>
 	[SerializeField]
-	private DesignTypes.Tile[] tiles = new DesignTypes.Tile[625];
+	private DesignTypes.Tile[] tiles = new DesignTypes.Tile[maxWidth * maxHeight];
 
     #region public methods
 	public DesignTypes.Tile GetTile(int x, int y)
