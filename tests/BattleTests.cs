@@ -1,4 +1,4 @@
-// Save, battle and weapons: jobs 16 to 25 of shared/JOBS.md.
+// Save, battle and weapons.
 using System.IO;
 using UnityEngine;
 using Xunit;

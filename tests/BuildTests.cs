@@ -1,4 +1,4 @@
-// Build phase: jobs 7 to 15 of shared/JOBS.md.
+// Build phase.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

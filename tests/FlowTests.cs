@@ -1,4 +1,4 @@
-// Game flow: jobs 1 to 6 of shared/JOBS.md.
+// Game flow.
 using UnityEngine;
 using Xunit;
 using static G;

@@ -1,4 +1,4 @@
-// Enemies, screens, effects and the parts no level holds: jobs 26 to 41 of shared/JOBS.md.
+// Enemies, screens, effects and the parts no level holds.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
